@@ -6,6 +6,11 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using DongleUpdateRTK.Dll;
+using COMPONENT_VERSION_AND_PROPERTY = RtkHid.COMPONENT_VERSION_AND_PROPERTY;
+using HID_P_TYPE = RtkHid.HID_P_TYPE;
+using IC_PARTNUMBER = RtkHid.IC_PARTNUMBER;
+using UPDATE_CALLBACK_INFO = RtkHid.UPDATE_CALLBACK_INFO;
+using UPDATE_CONFIG = RtkHid.UPDATE_CONFIG;
 
 /// <summary>
 /// Static wrapper around the vendor HID/CFU calls; all state, the native handle included, is shared

@@ -104,4 +104,71 @@ namespace RtkHid
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate void UpdateStatusCallback(IntPtr hDevice, ref UPDATE_CALLBACK_INFO info);
+
+    public enum HID_P_TYPE
+    {
+        Hid_Input,
+        Hid_Output,
+        Hid_Feature
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct HID_REPORRID_INFO
+    {
+        public ushort Usage;
+        public HID_P_TYPE inOutFeature;
+    }
+
+    /// <summary>
+    /// Same native layout as DongleUpdateRTK.Dll.HID_DEVICE_CONFIG, which the same library reads.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct HID_DEVICE_CONFIG
+    {
+        public ushort Vid;
+        public ushort Pid;
+        public ushort UsagePage;
+        public ushort UsageTlc;
+        public byte ReportNumber;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = NativeConsts.MAX_REPORT_NUM)]
+        public HID_REPORRID_INFO[] Reports;
+        [MarshalAs(UnmanagedType.I1)] public bool IsCheckReport;
+    }
+
+    /// <summary>
+    /// The CFU firmware-version word: variant in bits 0-7, minor in bits 8-23, major in bits 24-31.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct COMPONENT_VERSION
+    {
+        public byte variant;
+        public ushort minor;
+        public byte major;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct COMPONENT_VERSION_AND_PROPERTY
+    {
+        public COMPONENT_VERSION ComponentVersion;
+        public DongleUpdateRTK.Dll.Anonymous_719a9375_768f_40d1_9a29_ae4a758af809 ComponentProperty;
+    }
+
+    /// <summary>
+    /// Same layout as DongleUpdateRTK.Dll.COMPONENT_INFO_HEADER.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct COMPONENT_INFO_HEADER
+    {
+        public byte componentCount;
+        public ushort reserved0;
+        public uint bitvector1;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct COMPONENT_INFO_REPORT
+    {
+        public COMPONENT_INFO_HEADER header;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = NativeConsts.MAX_COMPONENT_NUM)]
+        public COMPONENT_VERSION_AND_PROPERTY[] componentVersionsAndProperty;
+    }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
@@ -100,5 +101,93 @@ namespace DongleUpdateRTK.Dll
         public byte componentId;
         public byte platformId;
         public byte vendorSpecific1;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct HID_REPORRID_INFO
+    {
+        public ushort usage;
+        public RtkHid.HID_P_TYPE inOutFeature;
+    }
+
+    /// <summary>
+    /// Same native layout as RtkHid.HID_DEVICE_CONFIG, which the same library reads.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct HID_DEVICE_CONFIG
+    {
+        public ushort vid;
+        public ushort pid;
+        public ushort usagePage;
+        public ushort usageTlc;
+        public byte reportNumber;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = RtkHid.NativeConsts.MAX_REPORT_NUM)]
+        public HID_REPORRID_INFO[] reports;
+        [MarshalAs(UnmanagedType.I1)] public bool IsCheckReport;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct COMPONENT_INFO_REPORT
+    {
+        public COMPONENT_INFO_HEADER header;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = RtkHid.NativeConsts.MAX_COMPONENT_NUM)]
+        public RtkHid.COMPONENT_VERSION_AND_PROPERTY[] componentVersionsAndProperty;
+    }
+
+    /// <summary>
+    /// The HID and CFU calls of RTKHIDKit.dll in the forms DongleUpdater uses them.
+    /// </summary>
+    public static class ImportDllHIDCFUMethods
+    {
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        public delegate void UpdateStatusCallback(IntPtr hDevice, RtkHid.UPDATE_CALLBACK_INFO info);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void RTKHIDSetDeviceConstraint([In] HID_DEVICE_CONFIG config);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void RTKCFUInit(RtkHid.IC_PARTNUMBER partNum);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void RTKCFUDeInit();
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKHIDGetDeviceEPPathListSize();
+
+        [DllImport(RtkHid.NativeConsts.DllName, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKHIDGetDeviceEPPathList(IntPtr pathList, int characterNum);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUOpenEndPoint([MarshalAs(UnmanagedType.LPWStr)] string devicePath, ref IntPtr hDevice);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUCloseEndPoint(IntPtr hDevice);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUGetDeivceDescription(IntPtr hDevice, ref COMPONENT_INFO_REPORT componentInfo);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void RTKCFUSetDeviceConfig([In] HID_DEVICE_CONFIG config);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void RTKCFUSetUpdateConfig([In] RtkHid.UPDATE_CONFIG config);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUAddImageStart();
+
+        [DllImport(RtkHid.NativeConsts.DllName, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUAddImage([MarshalAs(UnmanagedType.LPWStr)] string offerBin, [MarshalAs(UnmanagedType.LPWStr)] string payloadBin);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUAddImageStop();
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFURegisterUpdateStatusCallback(IntPtr hDevice, UpdateStatusCallback callback);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUUnRegisterUpdateStatusCallback(IntPtr hDevice);
+
+        [DllImport(RtkHid.NativeConsts.DllName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int RTKCFUStartUpdate(IntPtr hDevice);
     }
 }

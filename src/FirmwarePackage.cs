@@ -49,8 +49,7 @@ internal class FirmwarePackage
             }
         }
         /// <summary>
-        /// ContainsEntry takes the wildcard name literally here, unlike SelectEntries in
-        /// ReadEntryText.
+        /// Matches the wildcard name with SelectEntries, as ReadEntryText does.
         /// </summary>
         public static bool HasPackageEntry(string path)
         {
@@ -59,7 +58,7 @@ internal class FirmwarePackage
                 using (ZipFile zip = ZipFile.Read(path))
                 {
                     zip.Password = FirmwarePackage.ZipPassword;
-                    if (zip.ContainsEntry(FirmwarePackage.PackageEntryName))
+                    if (zip.SelectEntries(FirmwarePackage.PackageEntryName).Count > 0)
                     {
 
                         return true;
@@ -268,14 +267,14 @@ internal class FirmwarePackage
             }
         }
         /// <summary>
-        /// Ignores path and reads a fixed archive from a fixed folder, showing each value in a
-        /// dialog.
+        /// Reads the archive at path, extracts its .bin entries into a fixed folder and shows each
+        /// value in a dialog.
         /// </summary>
         public static bool ExtractAndReadManifest(string path)
         {
             try
             {
-                using (ZipFile zip = ZipFile.Read("D:\\abc.zip"))
+                using (ZipFile zip = ZipFile.Read(path))
                 {
                     zip.Password = "<zip-password>";
                     string xmdd = "D:\\test2";
@@ -284,7 +283,7 @@ internal class FirmwarePackage
                     {
                         if (x.FileName.EndsWith(".bin"))
                         {
-                            String zipFileToDelete = x.FileName;
+                            String zipFileToDelete = Path.Combine(xmdd, x.FileName);
                             if (System.IO.File.Exists(zipFileToDelete))
                             {
                                 System.IO.File.Delete(zipFileToDelete);

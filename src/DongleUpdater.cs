@@ -206,6 +206,8 @@ internal class DongleUpdater
             string offerBank1 = UpdateFileNames.Bank1OfferFile;
             string payloadBank1 = UpdateFileNames.Bank1PayloadFile;
 
+            DongleInterop.BdLib.SetCallback(m_ProgressCallback);
+
             // Passes bare file names, so they are resolved against the process working directory,
             // not a chosen folder.
             bool result = DongleInterop.BdLib.UpdateFirmware(offerBank0, payloadBank0, offerBank1, payloadBank1);
@@ -303,10 +305,8 @@ internal class DongleUpdater
 
         List<string> epPathList = new List<string>();
         int txtIndex = 0;
-        // txtIndex is a byte offset but is compared with a character count, so the walk stops at
-        // half the buffer. For example, listSize 40 stops the loop once the offset reaches 40 of
-        // the 80 bytes.
-        while (txtIndex < listSize)
+        // txtIndex is a byte offset, so it is compared with the buffer's size in bytes.
+        while (txtIndex < listSize * 2)
         {
             var devPath = Marshal.PtrToStringUni(ptrBuffer + txtIndex);
             epPathList.Add(devPath);
@@ -397,7 +397,7 @@ internal class DongleUpdater
 
         List<string> epPathList = new List<string>();
         int txtIndex = 0;
-        while (txtIndex < listSize)
+        while (txtIndex < listSize * 2)
         {
             var devPath = Marshal.PtrToStringUni(ptrBuffer + txtIndex);
             epPathList.Add(devPath);
@@ -495,7 +495,7 @@ internal class DongleUpdater
 
         List<string> epPathList = new List<string>();
         int txtIndex = 0;
-        while (txtIndex < listSize)
+        while (txtIndex < listSize * 2)
         {
             var devPath = Marshal.PtrToStringUni(ptrBuffer + txtIndex);
             epPathList.Add(devPath);

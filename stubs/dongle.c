@@ -115,40 +115,34 @@ static long read_file(const wchar16 *name, unsigned char **data)
     return length;
 }
 
-typedef struct {
-    unsigned char *offer, *payload;
-    long payloadLength;
-} image;
-
-/* Reads an offer and its payload; fails on a missing or unreadable file or a short offer. */
-static int load_image(const wchar16 *offerBin, const wchar16 *payloadBin, image *img)
+/*
+ * Reads an offer and its payload and keeps the offer's version word; fails on a missing or
+ * unreadable file or a short offer.
+ */
+static int load_image(const wchar16 *offerBin, const wchar16 *payloadBin, uint32_t *word)
 {
-    long offerLength = read_file(offerBin, &img->offer);
-    img->payloadLength = read_file(payloadBin, &img->payload);
-    if (offerLength >= 16 && img->payloadLength >= 0)
-        return 1;
-    free(img->offer);
-    free(img->payload);
-    return 0;
+    unsigned char *offer, *payload;
+    long offerLength = read_file(offerBin, &offer);
+    int ok = read_file(payloadBin, &payload) >= 0 && offerLength >= 16;
+    if (ok)
+        *word = offer[4] | offer[5] << 8 | offer[6] << 16 | (uint32_t)offer[7] << 24;
+    free(offer);
+    free(payload);
+    return ok;
 }
 
-/* Goes through the images' payloads in steps, reports progress, then keeps the last offer's version. */
+/* Goes through the images in steps, reports progress, then keeps the last offer's version. */
 typedef void (*progress_fn)(int percentage, int status, void *context);
 
-static void flash(image *images, int count, progress_fn progress, void *context)
+static void flash(const uint32_t *words, int count, progress_fn progress, void *context)
 {
     const int steps = 10;
-    uint32_t word = 0;
     int i, step;
-    for (i = 0; i < count; i++) {
+    for (i = 0; i < count; i++)
         for (step = 1; step <= steps; step++)
             progress((i * steps + step) * 100 / (count * steps), UPDATE_COMPLETE, context);
-        word = images[i].offer[4] | images[i].offer[5] << 8 | images[i].offer[6] << 16 | (uint32_t)images[i].offer[7] << 24;
-        free(images[i].offer);
-        free(images[i].payload);
-    }
     if (count > 0)
-        write_version(word);
+        write_version(words[count - 1]);
 }
 
 #ifdef bdLib
@@ -183,15 +177,10 @@ void setCallback(ProgressCallback callback)
 
 int updateFirmware(const wchar16 *offer0, const wchar16 *payload0, const wchar16 *offer1, const wchar16 *payload1)
 {
-    image images[2];
-    if (dongle_count() <= 0 || !load_image(offer0, payload0, &images[0]))
+    uint32_t words[2];
+    if (dongle_count() <= 0 || !load_image(offer0, payload0, &words[0]) || !load_image(offer1, payload1, &words[1]))
         return 0;
-    if (!load_image(offer1, payload1, &images[1])) {
-        free(images[0].offer);
-        free(images[0].payload);
-        return 0;
-    }
-    flash(images, 2, bd_progress, NULL);
+    flash(words, 2, bd_progress, NULL);
     return 1;
 }
 
@@ -243,7 +232,7 @@ typedef struct {
 typedef void (*UpdateStatusCallback)(void *hDevice, UPDATE_CALLBACK_INFO info);
 
 static HID_DEVICE_CONFIG constraint;
-static image images[MAX_IMAGES];
+static uint32_t image_words[MAX_IMAGES];
 static int image_count;
 static int adding;
 static UpdateStatusCallback hid_callback;
@@ -273,18 +262,9 @@ void RTKCFUInit(int partNumber)
     (void)partNumber;
 }
 
-static void drop_images(void)
-{
-    while (image_count > 0) {
-        image_count--;
-        free(images[image_count].offer);
-        free(images[image_count].payload);
-    }
-}
-
 void RTKCFUDeInit(void)
 {
-    drop_images();
+    image_count = 0;
     adding = 0;
 }
 
@@ -350,7 +330,7 @@ void RTKCFUSetUpdateConfig(UPDATE_CONFIG config)
 
 int RTKCFUAddImageStart(void)
 {
-    drop_images();
+    image_count = 0;
     adding = 1;
     return 0;
 }
@@ -359,7 +339,7 @@ int RTKCFUAddImage(const wchar16 *offerBin, const wchar16 *payloadBin)
 {
     if (!adding || image_count == MAX_IMAGES)
         return UPDATE_ADD_IMAGE_START_ERROR;
-    if (!load_image(offerBin, payloadBin, &images[image_count]))
+    if (!load_image(offerBin, payloadBin, &image_words[image_count]))
         return UPDATE_ATTACH_BIN_ERROR;
     image_count++;
     return 0;
@@ -400,7 +380,7 @@ int RTKCFUStartUpdate(void *hDevice)
 {
     if (!hDevice || adding || image_count == 0)
         return 1;
-    flash(images, image_count, hid_progress, hDevice);
+    flash(image_words, image_count, hid_progress, hDevice);
     image_count = 0;
     return 0;
 }

@@ -229,7 +229,12 @@ typedef struct {
     uint8_t forceIgnoreVersion, forceReset, forceIgnorePlatformID, isRemoteDevice;
 } UPDATE_CONFIG;
 
-typedef void (*UpdateStatusCallback)(void *hDevice, UPDATE_CALLBACK_INFO info);
+/*
+ * The managed callback takes UPDATE_CALLBACK_INFO by value. Mono on x86-64 Linux reads that 7-byte
+ * struct from a register, where gcc would pass a packed struct on the stack, so the stub hands its
+ * bytes over as one 64-bit integer.
+ */
+typedef void (*UpdateStatusCallback)(void *hDevice, uint64_t info);
 
 static HID_DEVICE_CONFIG constraint;
 static uint32_t image_words[MAX_IMAGES];
@@ -372,8 +377,10 @@ int RTKCFUUnRegisterUpdateStatusCallback(void *hDevice)
 static void hid_progress(int percentage, int status, void *hDevice)
 {
     UPDATE_CALLBACK_INFO info = { (uint8_t)percentage, (uint32_t)status, 0 };
+    uint64_t bytes = 0;
+    memcpy(&bytes, &info, sizeof info);
     if (hid_callback)
-        hid_callback(hDevice, info);
+        hid_callback(hDevice, bytes);
 }
 
 int RTKCFUStartUpdate(void *hDevice)

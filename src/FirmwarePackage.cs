@@ -353,8 +353,8 @@ internal class FirmwarePackage
             }
         }
         /// <summary>
-        /// Does no password or version checks. ExtractToDirectory throws if any entry already
-        /// exists in the folder, which is why the cleanup runs just before it.
+        /// Does no password or version checks. Entries are decrypted with ZipPassword where they are
+        /// encrypted, and files left in the folder by an earlier run are overwritten.
         /// </summary>
         public static bool ExtractPackageToFolder(string path)
         {
@@ -383,7 +383,11 @@ internal class FirmwarePackage
                 }
                 if (CleanupWorkFiles(dir_chua_file_bin) == false)
                     return false;
-                System.IO.Compression.ZipFile.ExtractToDirectory(path, dir_chua_file_bin);
+                using (ZipFile zip = ZipFile.Read(path))
+                {
+                    zip.Password = ZipPassword;
+                    zip.ExtractAll(dir_chua_file_bin, ExtractExistingFileAction.OverwriteSilently);
+                }
 
                 return true;
             }

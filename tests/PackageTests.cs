@@ -61,14 +61,15 @@ public class PackageTests : IDisposable
     }
 
     [Fact]
-    public void Unpack_ExtractsAnUnprotectedPackage_AlsoOverAnEarlierRun()
+    public void Unpack_ExtractsAProtectedPackage_AlsoOverAnEarlierRun()
     {
-        string path = MakePackage(null, skip: "NodeRTK_01.bin");
+        string path = MakePackage(FirmwarePackage.ZipPassword);
 
         Assert.Empty(window.Click("button_ExtractPackage", path));
         Assert.Empty(window.Click("button_ExtractPackage", path));
 
         Assert.Equal("Unpack package: succeeded", window.Result);
+        Assert.Equal("new file1.bin", File.ReadAllText(Path.Combine(dir, "file1.bin")));
         Assert.All(WorkFiles, name => Assert.True(File.Exists(Path.Combine(dir, name))));
     }
 

@@ -239,11 +239,12 @@ internal class DongleUpdater
             m_ProgressCallback = new DongleInterop.BdLib.ProgressCallback(RaiseStatusChanged);
             DongleInterop.BdLib.SetCallback(m_ProgressCallback);
 
-            // Bare file names again; they resolve relative to the current directory.
-            string offerBank0 = UpdateFileNames.Bank0OfferFile;
-            string payloadBank0 = UpdateFileNames.Bank0PayloadFile;
-            string offerBank1 = UpdateFileNames.Bank1OfferFile;
-            string payloadBank1 = UpdateFileNames.Bank1PayloadFile;
+            // The files are taken from the folder typed into the text box; an empty box leaves
+            // bare names, which resolve relative to the current directory.
+            string offerBank0 = Path.Combine(textBox_FilePathSet.Text, UpdateFileNames.Bank0OfferFile);
+            string payloadBank0 = Path.Combine(textBox_FilePathSet.Text, UpdateFileNames.Bank0PayloadFile);
+            string offerBank1 = Path.Combine(textBox_FilePathSet.Text, UpdateFileNames.Bank1OfferFile);
+            string payloadBank1 = Path.Combine(textBox_FilePathSet.Text, UpdateFileNames.Bank1PayloadFile);
 
             if (!DongleInterop.BdLib.UpdateFirmware(offerBank0, payloadBank0, offerBank1, payloadBank1))
             {

@@ -75,10 +75,12 @@ public class DongleTests : IDisposable
     }
 
     [Fact]
-    public void ProgramDongle_UpdatesAfterTheConfirmation()
+    public void ProgramDongle_UpdatesFromTheTypedFolderAfterTheConfirmation()
     {
+        Environment.CurrentDirectory = oldDirectory;
+
         Assert.Equal(new[] { "The dongle firmware will now be programmed. Click OK to continue.", "Dongle firmware programmed successfully." },
-            window.Click("button_ProgramDongle"));
+            window.Click("button_ProgramDongle", dir));
         AssertUpdatedWithProgress();
     }
 

@@ -566,6 +566,8 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show($"{"RTKCFUOpenEndPoint failed."}");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
+            return false;
         }
 
         // Stored in a static field so the delegate outlives the native registration; without it,

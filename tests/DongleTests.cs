@@ -94,6 +94,23 @@ public class DongleTests : IDisposable
         AssertUpdatedWithProgress();
     }
 
+    [Fact]
+    public void CfuUpdate_StopsWhenTheEndpointCannotBeOpened()
+    {
+        window.Click("button_CfuUpdate");
+
+        // The dongle is unplugged while the endpoint list is shown.
+        var said = window.Click("button_CfuUpdate", onBox: text =>
+        {
+            if (text.EndsWith("#stub0"))
+                Environment.SetEnvironmentVariable("DONGLE_STUB_COUNT", "0");
+        });
+
+        Assert.Equal("RTKCFUOpenEndPoint failed.", said[2]);
+        Assert.Equal(3, said.Count);
+        Assert.Equal("CFU firmware update: failed", window.Result);
+    }
+
     [Theory]
     [InlineData("button_ReadVersionHid")]
     [InlineData("button_ReadVersionDll")]

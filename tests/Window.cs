@@ -29,15 +29,18 @@ internal sealed class Window : IDisposable
 
     public string Result => Get<Label>("label_Result").Text;
 
-    public List<string> Click(string button, string path = null)
+    public List<string> Click(string button, string path = null, Action<string> onBox = null)
     {
         if (path != null)
             Get<TextBox>("textBox_FilePathSet").Text = path;
-        return CloseBoxes(() => Get<Button>(button).PerformClick());
+        return CloseBoxes(() => Get<Button>(button).PerformClick(), onBox);
     }
 
-    /// <summary>Runs action, closing every message box it opens; returns their texts in order.</summary>
-    public static List<string> CloseBoxes(Action action)
+    /// <summary>
+    /// Runs action, closing every message box it opens after handing its text to onBox; returns
+    /// their texts in order.
+    /// </summary>
+    public static List<string> CloseBoxes(Action action, Action<string> onBox = null)
     {
         var said = new List<string>();
         var timer = new Timer { Interval = 20 };
@@ -46,6 +49,7 @@ internal sealed class Window : IDisposable
             foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
             {
                 said.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                onBox?.Invoke(said[said.Count - 1]);
                 box.Close();
             }
         };

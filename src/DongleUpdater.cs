@@ -283,14 +283,15 @@ internal class DongleUpdater
         config.Reports[4] = new RtkHid.HID_REPORRID_INFO { Usage = 0x61, inOutFeature = RtkHid.HID_P_TYPE.Hid_Output };
 
         RtkHid.NativeMethods.RTKHIDSetDeviceConstraint(config);
-        // Init must come after the device constraint is set and before enumeration; each
-        // successful path ends with DeInit.
+        // Init must come after the device constraint is set and before enumeration; every path
+        // after it ends with DeInit.
         RtkHid.NativeMethods.RTKCFUInit(RtkHid.IC_PARTNUMBER.PARTNUMBER_8763E_PROXY);
 
         int listSize = RtkHid.NativeMethods.RTKHIDGetDeviceEPPathListSize();
         if (listSize <= 0)
         {
             MessageBox.Show(@"No HID devices found.");
+            RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -301,6 +302,7 @@ internal class DongleUpdater
         {
             Marshal.FreeHGlobal(ptrBuffer);
             MessageBox.Show($"{"Unable to detect HID device!"}");
+            RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -322,6 +324,7 @@ internal class DongleUpdater
         if (endpointPaths == null || endpointPaths.Length == 0)
         {
             MessageBox.Show($"{"No HID device detected! Please update dongle driver or multi usb in driver(libusb)."}");
+            RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -331,6 +334,7 @@ internal class DongleUpdater
         if (RtkHid.NativeMethods.RTKCFUOpenEndPoint(endpointPaths[0], out RTKCFUHandle) != 0)
         {
             MessageBox.Show($"{"RTKCFUOpenEndPoint failed."}");
+            RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -343,9 +347,11 @@ internal class DongleUpdater
         if (RtkHid.NativeMethods.RTKCFUGetDeivceDescription(RTKCFUHandle, ref getResult) != 0)
         {
             MessageBox.Show($"{"Failed to read dongle version status, try again."}");
+            RtkHid.NativeMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
+            RtkHid.NativeMethods.RTKCFUDeInit();
+            return false;
         }
 
-        // Read even when the description call fails, in which case it shows the zeroed default.
         var version = getResult.componentVersionsAndProperty[0].ComponentVersion;
         MessageBox.Show(version.major.ToString());
 
@@ -383,6 +389,7 @@ internal class DongleUpdater
         if (listSize <= 0)
         {
             MessageBox.Show(@"No HID devices found.");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -393,6 +400,7 @@ internal class DongleUpdater
         {
             Marshal.FreeHGlobal(ptrBuffer);
             MessageBox.Show($"{"Unable to detect HID device!"}");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -411,6 +419,7 @@ internal class DongleUpdater
         if (endpointPaths == null || endpointPaths.Length == 0)
         {
             MessageBox.Show($"{"No HID device detected! Please update dongle driver or multi usb in driver(libusb)."}");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -420,6 +429,7 @@ internal class DongleUpdater
         if (ImportDllHIDCFUMethods.RTKCFUOpenEndPoint(endpointPaths[0], ref RTKCFUHandle) != 0)
         {
             MessageBox.Show($"{"RTKCFUOpenEndPoint failed."}");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -430,6 +440,9 @@ internal class DongleUpdater
         if (ImportDllHIDCFUMethods.RTKCFUGetDeivceDescription(RTKCFUHandle, ref getResult) != 0)
         {
             MessageBox.Show($"{"Failed to read dongle version status, try again."}");
+            ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
+            return false;
         }
 
         var version = getResult.componentVersionsAndProperty[0].ComponentVersion;
@@ -482,6 +495,7 @@ internal class DongleUpdater
         if (listSize <= 0)
         {
             MessageBox.Show(@"No HID devices found.");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -491,6 +505,7 @@ internal class DongleUpdater
         {
             Marshal.FreeHGlobal(ptrBuffer);
             MessageBox.Show($"{"Unable to detect HID device!"}");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -509,6 +524,7 @@ internal class DongleUpdater
         if (endpointPaths == null || endpointPaths.Length == 0)
         {
             MessageBox.Show($"{"No HID device detected! Please update dongle driver or multi usb in driver(libusb)."}");
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -528,11 +544,11 @@ internal class DongleUpdater
         });
 
         // Images have to be added between AddImageStart and AddImageStop, bank 0 before bank 1.
-        // The early returns from here on skip DeInit.
         retStatus = ImportDllHIDCFUMethods.RTKCFUAddImageStart();
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFUAddImageStart failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -542,6 +558,7 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFUAddImage (bank 0) failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -551,6 +568,7 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFUAddImage (bank 1) failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -558,6 +576,7 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFUAddImageStop failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -577,6 +596,8 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFURegisterUpdateStatusCallback failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -586,6 +607,9 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFUStartUpdate failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUUnRegisterUpdateStatusCallback(RTKCFUHandle);
+            ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 
@@ -593,6 +617,8 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             MessageBox.Show("RTKCFUUnRegisterUpdateStatusCallback failed: " + retStatus.ToString());
+            ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
+            ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
 

@@ -106,8 +106,7 @@ public class DongleTests : IDisposable
                 Environment.SetEnvironmentVariable("DONGLE_STUB_COUNT", "0");
         });
 
-        Assert.Equal("RTKCFUOpenEndPoint failed.", said[2]);
-        Assert.Equal(3, said.Count);
+        Assert.Equal(new[] { "Click OK to start the dongle firmware update.", "\\\\?\\hid#vid_2e50&pid_0035&col01#stub0", "RTKCFUOpenEndPoint failed." }, said);
         Assert.Equal("CFU firmware update: failed", window.Result);
     }
 

@@ -150,7 +150,7 @@ namespace RtkHid
     public struct COMPONENT_VERSION_AND_PROPERTY
     {
         public COMPONENT_VERSION ComponentVersion;
-        public DongleUpdateRTK.Dll.Anonymous_719a9375_768f_40d1_9a29_ae4a758af809 ComponentProperty;
+        public DongleUpdateRTK.Dll.COMPONENT_PROPERTY ComponentProperty;
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ namespace DongleUpdateRTK.Dll
         }
     };
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
-    public struct Anonymous_719a9375_768f_40d1_9a29_ae4a758af809
+    public struct COMPONENT_PROPERTY
     {
         /// <summary>
         /// Bits 0-1 hold bank, bits 2-3 budRole and bits 4-7 vendorSpecific0. For example, 0x36
@@ -78,7 +78,7 @@ namespace DongleUpdateRTK.Dll
         {
             get
             {
-                return (uint)((bitvector1 & 0x0000000C) >> 2);
+                return (bitvector1 & 0x0000000C) >> 2;
             }
             set
             {
@@ -90,7 +90,7 @@ namespace DongleUpdateRTK.Dll
         {
             get
             {
-                return (uint)((bitvector1 & 0x000000F0) >> 4);
+                return (bitvector1 & 0x000000F0) >> 4;
             }
             set
             {

@@ -60,7 +60,7 @@ internal class DongleUpdater
     /// Returns the count from the native library, or -1 when the call throws. A caller must treat
     /// -1 as an error, not as zero devices.
     /// </summary>
-    public static int GetStatusCode()
+    public static int GetConnectedDeviceCount()
     {
         try
         {
@@ -73,7 +73,7 @@ internal class DongleUpdater
         }
     }
 
-    public static bool TryGetDeviceName(out string version)
+    public static bool TryGetFirmwareVersion(out string version)
     {
         try
         {

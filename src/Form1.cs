@@ -47,13 +47,13 @@ namespace DongleUpdateRTK
 
         private void button_DongleCount_Click(object sender, EventArgs e)
         {
-            int count = DongleUpdater.GetStatusCode();
+            int count = DongleUpdater.GetConnectedDeviceCount();
             label_Result.Text = count < 0 ? "Number of dongles: unknown (error)" : "Number of dongles: " + count;
         }
 
         private void button_DongleVersion_Click(object sender, EventArgs e)
         {
-            if (!DongleUpdater.TryGetDeviceName(out string version))
+            if (!DongleUpdater.TryGetFirmwareVersion(out string version))
             {
                 label_Result.Text = "Dongle version: failed";
                 return;

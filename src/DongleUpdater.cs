@@ -77,13 +77,10 @@ internal class DongleUpdater
     {
         try
         {
-            string vbuff = "";
             IntPtr ptr = DongleInterop.BdLib.GetFirmwareVersion();
             // Reads a null-terminated ANSI string at the pointer returned by native code; that
             // memory is not freed here.
-            string DevVersion = Marshal.PtrToStringAnsi(ptr);
-            vbuff = DevVersion;
-            version = vbuff;
+            version = Marshal.PtrToStringAnsi(ptr);
 
             return true;
         }

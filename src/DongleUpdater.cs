@@ -270,9 +270,9 @@ internal class DongleUpdater
         config.UsagePage = 0xFF0B;
         config.UsageTlc = 0x104;
         config.ReportNumber = 0x05;
-        // The array is sized at 20, presumably to match a fixed-size field in the native struct,
-        // but only the first five entries are filled.
-        config.Reports = new RtkHid.HID_REPORRID_INFO[20];
+        // The array has the fixed size of the native struct's field, but only the first five
+        // entries are filled.
+        config.Reports = new RtkHid.HID_REPORRID_INFO[RtkHid.NativeConsts.MAX_REPORT_NUM];
         config.Reports[0] = new RtkHid.HID_REPORRID_INFO { Usage = 0x62, inOutFeature = RtkHid.HID_P_TYPE.Hid_Feature };
         config.Reports[1] = new RtkHid.HID_REPORRID_INFO { Usage = 0x8A, inOutFeature = RtkHid.HID_P_TYPE.Hid_Input };
         config.Reports[2] = new RtkHid.HID_REPORRID_INFO { Usage = 0x66, inOutFeature = RtkHid.HID_P_TYPE.Hid_Input };
@@ -338,9 +338,8 @@ internal class DongleUpdater
         // Get dongle vendor command version
         var getResult = new RtkHid.COMPONENT_INFO_REPORT();
         getResult.header = new RtkHid.COMPONENT_INFO_HEADER();
-        // Seven entries are allocated, presumably to match the fixed-size array the native call
-        // fills.
-        getResult.componentVersionsAndProperty = new RtkHid.COMPONENT_VERSION_AND_PROPERTY[7];
+        // The array has the fixed size of the native report that the call fills.
+        getResult.componentVersionsAndProperty = new RtkHid.COMPONENT_VERSION_AND_PROPERTY[RtkHid.NativeConsts.MAX_COMPONENT_NUM];
         if (RtkHid.NativeMethods.RTKCFUGetDeivceDescription(RTKCFUHandle, ref getResult) != 0)
         {
             MessageBox.Show($"{"Failed to read dongle version status, try again."}");
@@ -372,7 +371,7 @@ internal class DongleUpdater
         config.usagePage = 0xFF0B;
         config.usageTlc = 0x104;
         config.reportNumber = 0x05;
-        config.reports = new HID_REPORRID_INFO[20];
+        config.reports = new HID_REPORRID_INFO[RtkHid.NativeConsts.MAX_REPORT_NUM];
         config.reports[0] = new HID_REPORRID_INFO { usage = 0x62, inOutFeature = HID_P_TYPE.Hid_Feature };
         config.reports[1] = new HID_REPORRID_INFO { usage = 0x8A, inOutFeature = HID_P_TYPE.Hid_Input };
         config.reports[2] = new HID_REPORRID_INFO { usage = 0x66, inOutFeature = HID_P_TYPE.Hid_Input };
@@ -433,7 +432,7 @@ internal class DongleUpdater
         // Get dongle vendor command version
         var getResult = new COMPONENT_INFO_REPORT();
         getResult.header = new COMPONENT_INFO_HEADER();
-        getResult.componentVersionsAndProperty = new COMPONENT_VERSION_AND_PROPERTY[7];
+        getResult.componentVersionsAndProperty = new COMPONENT_VERSION_AND_PROPERTY[RtkHid.NativeConsts.MAX_COMPONENT_NUM];
         if (ImportDllHIDCFUMethods.RTKCFUGetDeivceDescription(RTKCFUHandle, ref getResult) != 0)
         {
             MessageBox.Show($"{"Failed to read dongle version status, try again."}");
@@ -478,7 +477,7 @@ internal class DongleUpdater
         config.usagePage = 0xFF0B;
         config.usageTlc = 0x104;
         config.reportNumber = 0x05;
-        config.reports = new HID_REPORRID_INFO[20];
+        config.reports = new HID_REPORRID_INFO[RtkHid.NativeConsts.MAX_REPORT_NUM];
         config.reports[0] = new HID_REPORRID_INFO { usage = 0x62, inOutFeature = HID_P_TYPE.Hid_Feature };
         config.reports[1] = new HID_REPORRID_INFO { usage = 0x8A, inOutFeature = HID_P_TYPE.Hid_Input };
         config.reports[2] = new HID_REPORRID_INFO { usage = 0x66, inOutFeature = HID_P_TYPE.Hid_Input };

@@ -68,7 +68,7 @@ internal class DongleUpdater
         }
         catch (Exception ex)
         {
-            MessageBox.Show($"{"Failed to read the hDongle version information, but the Dongle vendor command may not be running properly."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show($"Failed to read the hDongle version information, but the Dongle vendor command may not be running properly.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             return -1;
         }
     }
@@ -86,7 +86,7 @@ internal class DongleUpdater
         }
         catch (System.Exception ex)
         {
-            MessageBox.Show($"{"Failed to read the Dongle version information, but the Dongle vendor command may not be running properly."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show($"Failed to read the Dongle version information, but the Dongle vendor command may not be running properly.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             version = "";
             return false;
         }
@@ -124,12 +124,12 @@ internal class DongleUpdater
             {
                 m_SynchronizationContext.Post(new SendOrPostCallback(delegate (object state)
                 {
-                    MessageBox.Show($"{"Firmware update error."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show($"Firmware update error.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }), null);
             }
             else
             {
-                MessageBox.Show($"{"Firmware update error."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Firmware update error.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }
@@ -144,7 +144,7 @@ internal class DongleUpdater
         {
             if (!Directory.Exists(FilePathSet))
             {
-                MessageBox.Show($"{"Please generate the upgrade update.img file.:\r\nhttps://wiki.example/update-image"}\r\n{FilePathSet}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Please generate the upgrade update.img file.:\r\nhttps://wiki.example/update-image\r\n{FilePathSet}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
@@ -156,22 +156,22 @@ internal class DongleUpdater
             // missing file stops the run without a partial update.
             if (!File.Exists(OfferBank0FilePath))
             {
-                MessageBox.Show($"{"Please generate the upgrade update.img file.:"}\r\n{OfferBank0FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Please generate the upgrade update.img file.:\r\n{OfferBank0FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             if (!File.Exists(payloadBank0FilePath))
             {
-                MessageBox.Show($"{"Please generate the upgrade update.img file.:"}\r\n{payloadBank0FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Please generate the upgrade update.img file.:\r\n{payloadBank0FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             if (!File.Exists(OfferBank1FilePath))
             {
-                MessageBox.Show($"{"Please generate the upgrade update.img file.:"}\r\n{OfferBank1FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Please generate the upgrade update.img file.:\r\n{OfferBank1FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             if (!File.Exists(payloadBank1FilePath))
             {
-                MessageBox.Show($"{"Please generate the upgrade update.img file.:"}\r\n{payloadBank1FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Please generate the upgrade update.img file.:\r\n{payloadBank1FilePath}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
@@ -182,14 +182,14 @@ internal class DongleUpdater
 
             if (!DongleInterop.BdLib.UpdateFirmware(OfferBank0FilePath, payloadBank0FilePath, OfferBank1FilePath, payloadBank1FilePath))
             {
-                MessageBox.Show($"{"Please generate the upgrade crcfile.bin file.:"}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Please generate the upgrade crcfile.bin file.:", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             return true;
         }
         catch (Exception ex)
         {
-            MessageBox.Show($"{"Firmware update error."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show($"Firmware update error.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
         }
     }
@@ -211,18 +211,18 @@ internal class DongleUpdater
 
             if (result == false)
             {
-                MessageBox.Show($"{"Failed to update the firmware, but the Dongle vendor command may not be running properly."}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Failed to update the firmware, but the Dongle vendor command may not be running properly.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             else
             {
-                MessageBox.Show($"{"Firmware updated successfully."}", "OK", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("Firmware updated successfully.", "OK", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return true;
             }
         }
         catch (System.Exception ex)
         {
-            MessageBox.Show($"{"Failed to update the  Dongle firmware, but the Dongle vendor command may not be running properly."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show($"Failed to update the  Dongle firmware, but the Dongle vendor command may not be running properly.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
         }
     }
@@ -245,15 +245,15 @@ internal class DongleUpdater
 
             if (!DongleInterop.BdLib.UpdateFirmware(offerBank0, payloadBank0, offerBank1, payloadBank1))
             {
-                MessageBox.Show($"{"Failed to program the dongle firmware."}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Failed to program the dongle firmware.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
-            MessageBox.Show($"{"Dongle firmware programmed successfully."}", "OK", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show("Dongle firmware programmed successfully.", "OK", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
         catch (Exception ex)
         {
-            MessageBox.Show($"{"Failed to program the dongle firmware."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show($"Failed to program the dongle firmware.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
     }
 
@@ -298,7 +298,7 @@ internal class DongleUpdater
         if (ImportDllHIDCFUMethods.RTKHIDGetDeviceEPPathList(ptrBuffer, listSize) != 0)
         {
             Marshal.FreeHGlobal(ptrBuffer);
-            MessageBox.Show($"{"Unable to detect HID device!"}");
+            MessageBox.Show("Unable to detect HID device!");
             RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
@@ -320,7 +320,7 @@ internal class DongleUpdater
 
         if (endpointPaths == null || endpointPaths.Length == 0)
         {
-            MessageBox.Show($"{"No HID device detected! Please update dongle driver or multi usb in driver(libusb)."}");
+            MessageBox.Show("No HID device detected! Please update dongle driver or multi usb in driver(libusb).");
             RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
@@ -330,7 +330,7 @@ internal class DongleUpdater
         // Open end point
         if (RtkHid.NativeMethods.RTKCFUOpenEndPoint(endpointPaths[0], out RTKCFUHandle) != 0)
         {
-            MessageBox.Show($"{"RTKCFUOpenEndPoint failed."}");
+            MessageBox.Show("RTKCFUOpenEndPoint failed.");
             RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
         }
@@ -342,7 +342,7 @@ internal class DongleUpdater
         getResult.componentVersionsAndProperty = new RtkHid.COMPONENT_VERSION_AND_PROPERTY[RtkHid.NativeConsts.MAX_COMPONENT_NUM];
         if (RtkHid.NativeMethods.RTKCFUGetDeivceDescription(RTKCFUHandle, ref getResult) != 0)
         {
-            MessageBox.Show($"{"Failed to read dongle version status, try again."}");
+            MessageBox.Show("Failed to read dongle version status, try again.");
             RtkHid.NativeMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
             RtkHid.NativeMethods.RTKCFUDeInit();
             return false;
@@ -354,7 +354,7 @@ internal class DongleUpdater
         // Close end point
         if (RtkHid.NativeMethods.RTKCFUCloseEndPoint(RTKCFUHandle) != 0)
         {
-            MessageBox.Show($"{"RTKCFUCloseEndPoint failed."}");
+            MessageBox.Show("RTKCFUCloseEndPoint failed.");
         }
 
         RtkHid.NativeMethods.RTKCFUDeInit();
@@ -395,7 +395,7 @@ internal class DongleUpdater
         if (ImportDllHIDCFUMethods.RTKHIDGetDeviceEPPathList(ptrBuffer, listSize) != 0)
         {
             Marshal.FreeHGlobal(ptrBuffer);
-            MessageBox.Show($"{"Unable to detect HID device!"}");
+            MessageBox.Show("Unable to detect HID device!");
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
@@ -414,7 +414,7 @@ internal class DongleUpdater
 
         if (endpointPaths == null || endpointPaths.Length == 0)
         {
-            MessageBox.Show($"{"No HID device detected! Please update dongle driver or multi usb in driver(libusb)."}");
+            MessageBox.Show("No HID device detected! Please update dongle driver or multi usb in driver(libusb).");
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
@@ -424,7 +424,7 @@ internal class DongleUpdater
         // Open end point
         if (ImportDllHIDCFUMethods.RTKCFUOpenEndPoint(endpointPaths[0], ref RTKCFUHandle) != 0)
         {
-            MessageBox.Show($"{"RTKCFUOpenEndPoint failed."}");
+            MessageBox.Show("RTKCFUOpenEndPoint failed.");
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
@@ -435,7 +435,7 @@ internal class DongleUpdater
         getResult.componentVersionsAndProperty = new COMPONENT_VERSION_AND_PROPERTY[RtkHid.NativeConsts.MAX_COMPONENT_NUM];
         if (ImportDllHIDCFUMethods.RTKCFUGetDeivceDescription(RTKCFUHandle, ref getResult) != 0)
         {
-            MessageBox.Show($"{"Failed to read dongle version status, try again."}");
+            MessageBox.Show("Failed to read dongle version status, try again.");
             ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
@@ -447,7 +447,7 @@ internal class DongleUpdater
         // Close end point
         if (ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle) != 0)
         {
-            MessageBox.Show($"{"RTKCFUCloseEndPoint failed."}");
+            MessageBox.Show("RTKCFUCloseEndPoint failed.");
         }
 
         ImportDllHIDCFUMethods.RTKCFUDeInit();
@@ -500,7 +500,7 @@ internal class DongleUpdater
         if (retStatus != 0)
         {
             Marshal.FreeHGlobal(ptrBuffer);
-            MessageBox.Show($"{"Unable to detect HID device!"}");
+            MessageBox.Show("Unable to detect HID device!");
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
@@ -519,7 +519,7 @@ internal class DongleUpdater
 
         if (endpointPaths == null || endpointPaths.Length == 0)
         {
-            MessageBox.Show($"{"No HID device detected! Please update dongle driver or multi usb in driver(libusb)."}");
+            MessageBox.Show("No HID device detected! Please update dongle driver or multi usb in driver(libusb).");
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
@@ -580,7 +580,7 @@ internal class DongleUpdater
         retStatus = ImportDllHIDCFUMethods.RTKCFUOpenEndPoint(endpointPaths[0], ref RTKCFUHandle);
         if (retStatus != 0)
         {
-            MessageBox.Show($"{"RTKCFUOpenEndPoint failed."}");
+            MessageBox.Show("RTKCFUOpenEndPoint failed.");
             ImportDllHIDCFUMethods.RTKCFUDeInit();
             return false;
         }
@@ -622,7 +622,7 @@ internal class DongleUpdater
         retStatus = ImportDllHIDCFUMethods.RTKCFUCloseEndPoint(RTKCFUHandle);
         if (retStatus != 0)
         {
-            MessageBox.Show($"{"RTKCFUCloseEndPoint failed."}");
+            MessageBox.Show("RTKCFUCloseEndPoint failed.");
         }
 
         ImportDllHIDCFUMethods.RTKCFUDeInit();

@@ -31,7 +31,7 @@ static class Program
         }
         catch (Exception ex)
         {
-            MessageBox.Show($"{"An unexpected error occurred that caused the program to exit early, error message is: \n"}\r\n" + $"{ex.Message}", "Unexpected error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show("An unexpected error occurred that caused the program to exit early, error message is: \n\r\n" + ex.Message, "Unexpected error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
     }
 
@@ -77,7 +77,7 @@ static class Program
         }
         catch (Exception ex)
         {
-            MessageBox.Show($"{"An unexpected error occurred that caused the program to exit early, error message is: \n"}" + $"{ex.Message}", "Unexpected error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, TopMost);
+            MessageBox.Show("An unexpected error occurred that caused the program to exit early, error message is: \n" + ex.Message, "Unexpected error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, TopMost);
             return null;
         }
     }

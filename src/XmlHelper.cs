@@ -28,7 +28,7 @@ internal class XmlHelper
         }
         catch (Exception ex)
         {
-            MessageBox.Show($"{"Failed to read the XML value."}\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show($"Failed to read the XML value.\r\n{ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             return "";
         }
     }

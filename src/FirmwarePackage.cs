@@ -134,7 +134,7 @@ internal class FirmwarePackage
                 return "";
             }
         }
-        public static bool HasNoPassword(string path)
+        public static bool IsPasswordProtected(string path)
         {
             bool NoneEncryptedZip;
             try
@@ -159,7 +159,7 @@ internal class FirmwarePackage
             {
                 // Returns false for an archive that opens with an empty password, even if that
                 // archive would also accept ZipPassword.
-                if (!HasNoPassword(path))
+                if (!IsPasswordProtected(path))
                     return false;
                 return ZipFile.CheckZipPassword(path, FirmwarePackage.ZipPassword);
             }
@@ -194,10 +194,10 @@ internal class FirmwarePackage
                     System.Windows.Forms.MessageBox.Show("Thư mục không tồn tại: " + dir_chua_file_bin, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
-                // HasNoPassword returns true when the archive does not open with an empty
+                // IsPasswordProtected returns true when the archive does not open with an empty
                 // password, so this rejects unencrypted archives before the real password is
                 // tried.
-                if (HasNoPassword(path) == false)
+                if (IsPasswordProtected(path) == false)
                 {
                     System.Windows.Forms.MessageBox.Show("File không đúng định dạng.", "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;

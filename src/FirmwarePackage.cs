@@ -102,16 +102,16 @@ internal class FirmwarePackage
         {
             try
             {
-                ICollection<ZipEntry> by;
+                ICollection<ZipEntry> entries;
                 ZipEntry zipEntry;
                 string UpdateId = "";
                 using (ZipFile zip = ZipFile.Read(path))
                 {
                     zip.Password = FirmwarePackage.ZipPassword;
-                    by = zip.SelectEntries(FirmwarePackage.PackageEntryName);
-                    if (by.Count > 0)
+                    entries = zip.SelectEntries(FirmwarePackage.PackageEntryName);
+                    if (entries.Count > 0)
                     {
-                        zipEntry = by.First();
+                        zipEntry = entries.First();
                     }
                     else
                     {
@@ -277,23 +277,23 @@ internal class FirmwarePackage
                 using (ZipFile zip = ZipFile.Read(path))
                 {
                     zip.Password = "<zip-password>";
-                    string xmdd = "D:\\test2";
+                    string extractFolder = "D:\\test2";
                     Console.WriteLine("There are {0} entries in the zip file.", zip.Entries.Count);
-                    foreach (ZipEntry x in zip)
+                    foreach (ZipEntry entry in zip)
                     {
-                        if (x.FileName.EndsWith(".bin"))
+                        if (entry.FileName.EndsWith(".bin"))
                         {
-                            String zipFileToDelete = Path.Combine(xmdd, x.FileName);
+                            String zipFileToDelete = Path.Combine(extractFolder, entry.FileName);
                             if (System.IO.File.Exists(zipFileToDelete))
                             {
                                 System.IO.File.Delete(zipFileToDelete);
                             }
-                            x.Extract(xmdd);
+                            entry.Extract(extractFolder);
                         }
-                        if (x.FileName.EndsWith("versionInfo.xml"))
+                        if (entry.FileName.EndsWith("versionInfo.xml"))
                         {
                             MemoryStream stream = new MemoryStream();
-                            x.Extract(stream);
+                            entry.Extract(stream);
                             // ToArray still works on a closed MemoryStream, so closing the stream
                             // before reading it does not lose the content.
                             stream.Close();

@@ -276,7 +276,7 @@ internal class FirmwarePackage
             {
                 using (ZipFile zip = ZipFile.Read(path))
                 {
-                    zip.Password = "<zip-password>";
+                    zip.Password = ZipPassword;
                     string extractFolder = "D:\\test2";
                     Console.WriteLine("There are {0} entries in the zip file.", zip.Entries.Count);
                     foreach (ZipEntry entry in zip)

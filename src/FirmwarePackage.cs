@@ -180,7 +180,7 @@ internal class FirmwarePackage
             {
                 if (System.IO.File.Exists(path) == false)
                 {
-                    DialogResult result = System.Windows.Forms.MessageBox.Show("File không tồn tại:" + path, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    System.Windows.Forms.MessageBox.Show("File không tồn tại:" + path, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
                 if (System.IO.Path.GetExtension(path).ToLower() != ".zip")
@@ -220,13 +220,9 @@ internal class FirmwarePackage
                 // ReadEntryText returns an empty string on any failure, so the version values read
                 // from it may also be empty and then fail the hardware check.
                 string UpdateId = ReadEntryText(path);
-                string sHw = "HWVersion";
-                string sFw = "FWVersion";
-                string sIdentity = "Identity";
-
-                string HwVersion = XmlHelper.GetXmlValue(UpdateId, sHw);
-                string FwVersion = XmlHelper.GetXmlValue(UpdateId, sFw);
-                string Identity = XmlHelper.GetXmlValue(UpdateId, sIdentity);
+                string HwVersion = XmlHelper.GetXmlValue(UpdateId, "HWVersion");
+                string FwVersion = XmlHelper.GetXmlValue(UpdateId, "FWVersion");
+                string Identity = XmlHelper.GetXmlValue(UpdateId, "Identity");
 
                 // The hardware check is a case-insensitive substring match, so any HWVersion
                 // containing rtkbase_v3 passes. The firmware check below needs the whole value to
@@ -362,7 +358,7 @@ internal class FirmwarePackage
             {
                 if (System.IO.File.Exists(path) == false)
                 {
-                    DialogResult result = System.Windows.Forms.MessageBox.Show("File không tồn tại:" + path, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    System.Windows.Forms.MessageBox.Show("File không tồn tại:" + path, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
                 if (System.IO.Path.GetExtension(path).ToLower() != ".zip")

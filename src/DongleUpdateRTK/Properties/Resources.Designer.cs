@@ -23,7 +23,7 @@ namespace DongleUpdateRTK.Properties {
         ///   Trả về thể hiện ResourceManager được cache bởi lớp này.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceCache {
+        internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if ((resourceMan == null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("DongleUpdateRTK.Properties.Resources", typeof(Resources).Assembly);
@@ -50,9 +50,9 @@ namespace DongleUpdateRTK.Properties {
         /// <summary>
         ///   Tra cứu một bitmap được bản địa hóa kiểu System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ImageOne {
+        internal static System.Drawing.Bitmap basechanger1 {
             get {
-                object obj = ResourceCache.GetObject("basechanger1", resourceCulture);
+                object obj = ResourceManager.GetObject("basechanger1", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -60,9 +60,9 @@ namespace DongleUpdateRTK.Properties {
         /// <summary>
         ///   Tra cứu một bitmap được bản địa hóa kiểu System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ImageTwo {
+        internal static System.Drawing.Bitmap END {
             get {
-                object obj = ResourceCache.GetObject("END", resourceCulture);
+                object obj = ResourceManager.GetObject("END", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -70,9 +70,9 @@ namespace DongleUpdateRTK.Properties {
         /// <summary>
         ///   Tra cứu một bitmap được bản địa hóa kiểu System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ImageThree {
+        internal static System.Drawing.Bitmap L1RTK4 {
             get {
-                object obj = ResourceCache.GetObject("L1RTK4", resourceCulture);
+                object obj = ResourceManager.GetObject("L1RTK4", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -80,9 +80,9 @@ namespace DongleUpdateRTK.Properties {
         /// <summary>
         ///   Tra cứu một bitmap được bản địa hóa kiểu System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ImageFour {
+        internal static System.Drawing.Bitmap NorlelinLogo {
             get {
-                object obj = ResourceCache.GetObject("NorlelinLogo", resourceCulture);
+                object obj = ResourceManager.GetObject("NorlelinLogo", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -90,9 +90,9 @@ namespace DongleUpdateRTK.Properties {
         /// <summary>
         ///   Tra cứu một bitmap được bản địa hóa kiểu System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ImageFive {
+        internal static System.Drawing.Bitmap EVMENIX_Logo2022_InvertColor {
             get {
-                object obj = ResourceCache.GetObject("EVMENIX-Logo2022-InvertColor", resourceCulture);
+                object obj = ResourceManager.GetObject("EVMENIX-Logo2022-InvertColor", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -100,9 +100,9 @@ namespace DongleUpdateRTK.Properties {
         /// <summary>
         ///   Tra cứu một bitmap được bản địa hóa kiểu System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ImageSix {
+        internal static System.Drawing.Bitmap unnamed {
             get {
-                object obj = ResourceCache.GetObject("unnamed", resourceCulture);
+                object obj = ResourceManager.GetObject("unnamed", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
